@@ -341,12 +341,12 @@ namespace WelleTia.WCF
                     WelleTia.BOJ.clsPayment ObjGNBPayment = new WelleTia.BOJ.clsPayment();
 
                     ObjGNBPayment.id_payment = clsObjetEnvoiListe.id_payment;
-                    ObjGNBPayment.amount =  double.Parse(clsObjetEnvoiListe.amount);
+                    if (!string.IsNullOrEmpty(clsObjetEnvoiListe.amount)) ObjGNBPayment.amount =  double.Parse(clsObjetEnvoiListe.amount);
                     ObjGNBPayment.email =  clsObjetEnvoiListe.email;
                     ObjGNBPayment.mihpay_id =  clsObjetEnvoiListe.mihpay_id;
                     ObjGNBPayment.mode =  clsObjetEnvoiListe.mode;
                     ObjGNBPayment.name =  clsObjetEnvoiListe.name;
-                    ObjGNBPayment.payment_date = DateTime.Parse(clsObjetEnvoiListe.payment_date);
+                    if (!string.IsNullOrEmpty(clsObjetEnvoiListe.payment_date)) ObjGNBPayment.payment_date = DateTime.Parse(clsObjetEnvoiListe.payment_date);
                     ObjGNBPayment.payment_status = clsObjetEnvoiListe.payment_status;
                     ObjGNBPayment.phone = clsObjetEnvoiListe.phone;
                     ObjGNBPayment.product_info = clsObjetEnvoiListe.product_info;
