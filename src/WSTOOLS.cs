@@ -8,13 +8,11 @@ namespace WelleTia.WSTOOLS
     {
         public bool OR_BOOLEEN { get; set; }
         public DataSet OR_DATASET { get; set; }
-        public string OR_MESSAGE { get; set; }
 
         public void SetValue(bool vppBooleen, DataSet vppDataSet, string vppMessage)
         {
             OR_BOOLEEN = vppBooleen;
             OR_DATASET = vppDataSet;
-            OR_MESSAGE = vppMessage;
         }
     }
 
