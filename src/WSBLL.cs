@@ -25,15 +25,16 @@ namespace WelleTia.WSBLL
         // TYPEOPERATION : "0" ajout, "1" modification, "2" suppression du paiement id_payment
         public DataSet pvgMiseajour(clsDonnee clsDonnee, clsPayment clsPayment, clsObjetEnvoi clsObjetEnvoi)
         {
-            string vlpRequete = "UPDATE payment SET amount = @amount, email = @email, mihpay_id = @mihpay_id, mode = @mode, name = @name, " +
-                "payment_date = @payment_date, payment_status = @payment_status, phone = @phone, product_info = @product_info, txn_id = @txn_id " +
-                "WHERE CAST(id_payment AS varchar) = @id_payment RETURNING *";
-            if (clsPayment.TYPEOPERATION == "0")
-                vlpRequete = "INSERT INTO payment (amount, email, mihpay_id, mode, name, payment_date, payment_status, phone, product_info, txn_id) " +
-                    "VALUES (@amount, @email, @mihpay_id, @mode, @name, @payment_date, @payment_status, @phone, @product_info, @txn_id) RETURNING *";
             if (clsPayment.TYPEOPERATION == "2")
                 return clsDonnee.pvgChargerDansDataSet("DELETE FROM payment WHERE CAST(id_payment AS varchar) = @id_payment RETURNING *",
                     new NpgsqlParameter("@id_payment", clsPayment.id_payment));
+
+            string vlpRequete = clsPayment.TYPEOPERATION == "0"
+                ? "INSERT INTO payment (amount, email, mihpay_id, mode, name, payment_date, payment_status, phone, product_info, txn_id) " +
+                    "VALUES (@amount, @email, @mihpay_id, @mode, @name, @payment_date, @payment_status, @phone, @product_info, @txn_id) RETURNING *"
+                : "UPDATE payment SET amount = @amount, email = @email, mihpay_id = @mihpay_id, mode = @mode, name = @name, " +
+                    "payment_date = @payment_date, payment_status = @payment_status, phone = @phone, product_info = @product_info, txn_id = @txn_id " +
+                    "WHERE CAST(id_payment AS varchar) = @id_payment RETURNING *";
 
             return clsDonnee.pvgChargerDansDataSet(vlpRequete,
                 new NpgsqlParameter("@id_payment", (object)clsPayment.id_payment ?? DBNull.Value),
