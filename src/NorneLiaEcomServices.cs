@@ -4,6 +4,7 @@ using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.Data;
 using System.Globalization;
+using System.Linq;
 using System.Configuration;
 
 
@@ -341,7 +342,7 @@ namespace WelleTia.WCF
                     WelleTia.BOJ.clsPayment ObjGNBPayment = new WelleTia.BOJ.clsPayment();
 
                     ObjGNBPayment.id_payment = clsObjetEnvoiListe.id_payment;
-                    if (!string.IsNullOrEmpty(clsObjetEnvoiListe.amount)) ObjGNBPayment.amount =  double.Parse(clsObjetEnvoiListe.amount);
+                    if (!string.IsNullOrEmpty(clsObjetEnvoiListe.amount)) ObjGNBPayment.amount =  double.Parse(clsObjetEnvoiListe.amount.Replace('.', ','));
                     ObjGNBPayment.email =  clsObjetEnvoiListe.email;
                     ObjGNBPayment.mihpay_id =  clsObjetEnvoiListe.mihpay_id;
                     ObjGNBPayment.mode =  clsObjetEnvoiListe.mode;
@@ -354,7 +355,7 @@ namespace WelleTia.WCF
                     ObjGNBPayment.TYPEOPERATION = clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION;
                     ObjGNBPayment.txn_id = Guid.NewGuid().ToString();
 
-                    hash = HashCal1("MERCHANT_KEY_PLACEHOLDER", ObjGNBPayment.txn_id, ObjGNBPayment.amount.ToString(), ObjGNBPayment.product_info, ObjGNBPayment.name, ObjGNBPayment.email , "MERCHANT_SALT_PLACEHOLDER" );
+                    hash = HashCal1("MERCHANT_KEY_PLACEHOLDER", ObjGNBPayment.txn_id, ObjGNBPayment.amount.ToString(CultureInfo.InvariantCulture), ObjGNBPayment.product_info, ObjGNBPayment.name, ObjGNBPayment.email , "MERCHANT_SALT_PLACEHOLDER" );
 
                     ObjDataSetRetourFonction.SetValue(true, ObjGNPayment.pvgMiseajour(clsDonnee , ObjGNBPayment , ObjDataSetEnvoiFonction), "Operation successfully completed !!!");
 
@@ -376,6 +377,7 @@ namespace WelleTia.WCF
             }
             catch (System.Data.SqlClient.SqlException ex)
             {
+                ObjDataSetRetourFonction.OR_BOOLEEN = false;
                 clsPayment objGNPayment = new clsPayment();
                 objGNPayment.clsResultat = new clsResultat();
                 objGNPayment.clsResultat.SL_RESULTAT = "FALSE";
@@ -385,6 +387,7 @@ namespace WelleTia.WCF
             }
             catch (Exception ex)
             {
+                ObjDataSetRetourFonction.OR_BOOLEEN = false;
                 clsPayment objGNPayment = new clsPayment();
                 objGNPayment.clsResultat = new clsResultat();
                 objGNPayment.clsResultat.SL_RESULTAT = "FALSE";
@@ -397,7 +400,7 @@ namespace WelleTia.WCF
                 clsDonnee.pvgTerminerTransaction(!ObjDataSetRetourFonction.OR_BOOLEEN);
             }
 
-            return objlstGNPayment[0];
+            return ObjDataSetRetourFonction.OR_BOOLEEN ? objlstGNPayment[0] : objlstGNPayment.LastOrDefault();
         }
 
     }

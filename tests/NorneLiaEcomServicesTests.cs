@@ -78,7 +78,7 @@ namespace WelleTia.Tests
 
             Assert.Equal("SUCCESS", vlpAjout.clsResultat.SL_CODEMESSAGE);
             string vlpAttendu = string.Concat(SHA512.Create().ComputeHash(Encoding.UTF8.GetBytes(
-                "MERCHANT_KEY_PLACEHOLDER|" + vlpAjout.txn_id + "|12,5|Robe|Anne|anne@exemple.fr|||||||||||MERCHANT_SALT_PLACEHOLDER")).Select(b => b.ToString("x2")));
+                "MERCHANT_KEY_PLACEHOLDER|" + vlpAjout.txn_id + "|12.5|Robe|Anne|anne@exemple.fr|||||||||||MERCHANT_SALT_PLACEHOLDER")).Select(b => b.ToString("x2")));
             Assert.Equal(vlpAttendu, vlpAjout.hash);
             DataRow vlpLigne = Requete("SELECT * FROM payment WHERE mihpay_id = @m", new NpgsqlParameter("@m", vlpMihpayId)).Rows.Cast<DataRow>().Single();
             Assert.Equal(vlpAjout.txn_id, vlpLigne["txn_id"]);
@@ -87,9 +87,12 @@ namespace WelleTia.Tests
             Assert.Equal("Anne", vlpLigne["name"]);
             string vlpId = vlpLigne["id_payment"].ToString();
 
-            Assert.Equal("SUCCESS", new NorneLiaEcomServices().pvgMajpayment(new List<clsPayment> { Paiement("1", vlpId, vlpMihpayId, "Paul", "paul@exemple.fr") }).clsResultat.SL_CODEMESSAGE);
+            clsPayment vlpModification = Paiement("1", vlpId, vlpMihpayId, "Paul", "paul@exemple.fr");
+            vlpModification.amount = "20.75";
+            Assert.Equal("SUCCESS", new NorneLiaEcomServices().pvgMajpayment(new List<clsPayment> { vlpModification }).clsResultat.SL_CODEMESSAGE);
             vlpLigne = Requete("SELECT * FROM payment WHERE mihpay_id = @m", new NpgsqlParameter("@m", vlpMihpayId)).Rows.Cast<DataRow>().Single();
             Assert.Equal("Paul", vlpLigne["name"]);
+            Assert.Equal(20.75, vlpLigne["amount"]);
             Assert.Equal("paul@exemple.fr", vlpLigne["email"]);
 
             clsPayment vlpSuppression = new clsPayment { clsObjetEnvoi = new clsObjetEnvoi { TYPEOPERATION = "2" }, id_payment = vlpId };
@@ -98,7 +101,7 @@ namespace WelleTia.Tests
         }
 
         [Fact]
-        public void Majpayment_ChampObligatoireManquant_NeStockeRien()
+        public void Majpayment_Erreur_NeStockeRien()
         {
             string vlpMihpayId = Guid.NewGuid().ToString();
             clsPayment vlpRetour = new NorneLiaEcomServices().pvgMajpayment(new List<clsPayment> { Paiement("0", null, vlpMihpayId, "Anne", "") });
@@ -106,6 +109,14 @@ namespace WelleTia.Tests
             Assert.Equal("GNE0001", vlpRetour.clsResultat.SL_CODEMESSAGE);
             Assert.Equal("Mandatory input !!! email", vlpRetour.clsResultat.SL_MESSAGE);
             Assert.Empty(Requete("SELECT * FROM payment WHERE mihpay_id = @m", new NpgsqlParameter("@m", vlpMihpayId)).Rows);
+
+            clsPayment vlpIllisible = Paiement("0", null, vlpMihpayId, "Paul", "paul@exemple.fr");
+            vlpIllisible.amount = "douze";
+            vlpRetour = new NorneLiaEcomServices().pvgMajpayment(new List<clsPayment> { Paiement("0", null, vlpMihpayId, "Anne", "anne@exemple.fr"), vlpIllisible });
+
+            Assert.Equal("FALSE", vlpRetour.clsResultat.SL_RESULTAT);
+            Assert.Empty(Requete("SELECT * FROM payment WHERE mihpay_id = @m", new NpgsqlParameter("@m", vlpMihpayId)).Rows);
+            Assert.Null(new NorneLiaEcomServices().pvgMajpayment(new List<clsPayment>()));
         }
 
         [Fact]
