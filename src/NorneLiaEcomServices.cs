@@ -176,9 +176,9 @@ namespace WelleTia.WCF
             Thread.CurrentThread.CurrentCulture = CulturInfo;
 
             #region Verification des objets obligatoire
-            foreach (clsPayment clsObjetEnvoiListe in Objets)
+            foreach (clsPayment clsPayment in Objets)
             {
-                if (clsObjetEnvoiListe.clsObjetEnvoi == null)
+                if (clsPayment.clsObjetEnvoi == null)
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -189,7 +189,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0];
                 }
 
-                if(string.IsNullOrEmpty(clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION))
+                if(string.IsNullOrEmpty(clsPayment.clsObjetEnvoi.TYPEOPERATION))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -200,7 +200,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
                 }
 
-                if ( string.IsNullOrEmpty(clsObjetEnvoiListe.id_payment) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "2"))
+                if ( string.IsNullOrEmpty(clsPayment.id_payment) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "1" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "2"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -211,7 +211,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.amount) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.amount) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -222,7 +222,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.email) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.email) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -233,7 +233,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.mihpay_id) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.mihpay_id) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -244,7 +244,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.mode) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.mode) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -255,7 +255,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.name) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.name) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -266,7 +266,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.payment_date) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.payment_date) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -277,7 +277,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.payment_status) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.payment_status) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -288,7 +288,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.phone) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.phone) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -299,7 +299,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.product_info) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.product_info) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -310,7 +310,7 @@ namespace WelleTia.WCF
                     return objlstGNPayment[0]; 
 
                 }
-                if (string.IsNullOrEmpty(clsObjetEnvoiListe.txn_id) && (clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION == "1"))
+                if (string.IsNullOrEmpty(clsPayment.txn_id) && (clsPayment.clsObjetEnvoi.TYPEOPERATION == "0" ||  clsPayment.clsObjetEnvoi.TYPEOPERATION == "1"))
                 {
                     clsPayment objGNPayment = new clsPayment();
                     objGNPayment.clsResultat = new clsResultat();
@@ -333,7 +333,7 @@ namespace WelleTia.WCF
                 String HASH_ABG = "";
                 clsDonnee.pvgDemarrerTransaction();
 
-                foreach (clsPayment clsObjetEnvoiListe in Objets)
+                foreach (clsPayment clsPayment in Objets)
                 {
 
                     ObjDataSetEnvoiFonction = new clsObjetEnvoi();
@@ -341,18 +341,18 @@ namespace WelleTia.WCF
                     clsPaymentWSBLL ObjGNPayment = new clsPaymentWSBLL();
                     WelleTia.BOJ.clsPayment ObjGNBPayment = new WelleTia.BOJ.clsPayment();
 
-                    ObjGNBPayment.id_payment = clsObjetEnvoiListe.id_payment;
-                    if (!string.IsNullOrEmpty(clsObjetEnvoiListe.amount)) ObjGNBPayment.amount =  double.Parse(clsObjetEnvoiListe.amount.Replace('.', ','));
-                    ObjGNBPayment.email =  clsObjetEnvoiListe.email;
-                    ObjGNBPayment.mihpay_id =  clsObjetEnvoiListe.mihpay_id;
-                    ObjGNBPayment.mode =  clsObjetEnvoiListe.mode;
-                    ObjGNBPayment.name =  clsObjetEnvoiListe.name;
-                    if (!string.IsNullOrEmpty(clsObjetEnvoiListe.payment_date)) ObjGNBPayment.payment_date = DateTime.Parse(clsObjetEnvoiListe.payment_date);
-                    ObjGNBPayment.payment_status = clsObjetEnvoiListe.payment_status;
-                    ObjGNBPayment.phone = clsObjetEnvoiListe.phone;
-                    ObjGNBPayment.product_info = clsObjetEnvoiListe.product_info;
-                    ObjGNBPayment.txn_id = clsObjetEnvoiListe.txn_id;
-                    ObjGNBPayment.TYPEOPERATION = clsObjetEnvoiListe.clsObjetEnvoi.TYPEOPERATION;
+                    ObjGNBPayment.id_payment = clsPayment.id_payment;
+                    if (!string.IsNullOrEmpty(clsPayment.amount)) ObjGNBPayment.amount =  double.Parse(clsPayment.amount.Replace('.', ','));
+                    ObjGNBPayment.email =  clsPayment.email;
+                    ObjGNBPayment.mihpay_id =  clsPayment.mihpay_id;
+                    ObjGNBPayment.mode =  clsPayment.mode;
+                    ObjGNBPayment.name =  clsPayment.name;
+                    if (!string.IsNullOrEmpty(clsPayment.payment_date)) ObjGNBPayment.payment_date = DateTime.Parse(clsPayment.payment_date);
+                    ObjGNBPayment.payment_status = clsPayment.payment_status;
+                    ObjGNBPayment.phone = clsPayment.phone;
+                    ObjGNBPayment.product_info = clsPayment.product_info;
+                    ObjGNBPayment.txn_id = clsPayment.txn_id;
+                    ObjGNBPayment.TYPEOPERATION = clsPayment.clsObjetEnvoi.TYPEOPERATION;
                     ObjGNBPayment.txn_id = Guid.NewGuid().ToString();
 
                     hash = HashCal1("MERCHANT_KEY_PLACEHOLDER", ObjGNBPayment.txn_id, ObjGNBPayment.amount.ToString(CultureInfo.InvariantCulture), ObjGNBPayment.product_info, ObjGNBPayment.name, ObjGNBPayment.email , "MERCHANT_SALT_PLACEHOLDER" );
