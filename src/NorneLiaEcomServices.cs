@@ -330,7 +330,6 @@ namespace WelleTia.WCF
             try
             {
                 String hash = "";
-                String HASH_ABG = "";
                 clsDonnee.pvgDemarrerTransaction();
 
                 foreach (clsPayment clsPayment in Objets)
